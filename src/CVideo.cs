@@ -76,13 +76,13 @@ namespace DranoRex
         }
 
         /// <summary>
-        /// Takes the first calibrated touch screen mapped to this monitor. If the touch list is
-        /// empty, the loop never runs and the screen index keeps its previous value, which is 0 on
-        /// a new object.
+        /// Takes the first calibrated touch screen mapped to this monitor. With no match, or an
+        /// empty touch list, the screen index is -1.
         /// </summary>
         public bool initTouchScrnIdxNVideoIdx()
         {
             int i = 0, tCount = CObsalinIdsMngr.tList.Count;
+            this.m_nScreenIndex = -1;
 
             for (i=0; i<tCount; i++)
             {
