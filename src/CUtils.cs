@@ -21,7 +21,7 @@ namespace DranoRex
             SRCCOPY = 0x00CC0020
         }
 
-        [DllImport("kernel32.dll", SetLastError = true)]
+        [DllImport("kernel32.dll")]
         public static extern bool SetDllDirectory(string lpPathName);
 
         [DllImport("user32.dll")]

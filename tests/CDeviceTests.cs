@@ -75,30 +75,22 @@ namespace DranoRex.Tests
         }
 
         [Fact]
-        public void brightnessOutOfRangeIsRefusedAndCacheStays()
+        public void brightnessAndContrastOutOfRangeAreRefusedAndCacheStays()
         {
             CTestHost.newMngr();
             CVideo video = CObsalinIdsMngr.vList[1];
-            UInt32 nBrightness = 0;
+            UInt32 nBrightness = 0, nContrast = 0;
             Assert.Equal(100u, video.nBrightRange.max);
-            Assert.Equal(0u, video.setBrightness(70));
-            Assert.NotEqual(0u, video.setBrightness(video.nBrightRange.max + 1));
-            Assert.Equal(70u, video.nBrightness);
-            Assert.Equal(0u, new CVideo(1).getBrightness(ref nBrightness));
-            Assert.Equal(70u, nBrightness);
-        }
-
-        [Fact]
-        public void contrastOutOfRangeIsRefusedAndCacheStays()
-        {
-            CTestHost.newMngr();
-            CVideo video = CObsalinIdsMngr.vList[0];
-            UInt32 nContrast = 0;
             Assert.Equal(100u, video.nContrastRange.max);
+            Assert.Equal(0u, video.setBrightness(70));
             Assert.Equal(0u, video.setContrast(30));
+            Assert.NotEqual(0u, video.setBrightness(video.nBrightRange.max + 1));
             Assert.NotEqual(0u, video.setContrast(video.nContrastRange.max + 1));
+            Assert.Equal(70u, video.nBrightness);
             Assert.Equal(30u, video.nContrast);
-            Assert.Equal(0u, new CVideo(0).getContrast(ref nContrast));
+            Assert.Equal(0u, new CVideo(1).getBrightness(ref nBrightness));
+            Assert.Equal(0u, new CVideo(1).getContrast(ref nContrast));
+            Assert.Equal(70u, nBrightness);
             Assert.Equal(30u, nContrast);
         }
 
