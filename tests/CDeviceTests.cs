@@ -28,9 +28,9 @@ namespace DranoRex.Tests
         [Fact]
         public void updateMappingInfoFollowsNewCalibration()
         {
-            CTestHost.newMngr().updateMappingInfo();
+            CObsalinIdsMngr mngr = CTestHost.newMngr();
             CTestHost.setLayout("0,1");
-            CTestHost.m_mngrs.Last().updateMappingInfo();
+            mngr.updateMappingInfo();
             Assert.False(CObsalinIdsMngr.tList[0].bCalibrated);
             Assert.Equal(0, CObsalinIdsMngr.tList[1].nVideoIndex);
             Assert.Equal(1, CObsalinIdsMngr.vList[0].nScreenIndex);
