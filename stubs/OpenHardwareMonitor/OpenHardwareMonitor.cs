@@ -186,10 +186,8 @@ namespace OpenHardwareMonitor.Hardware
                 sensors.Add(new Sensor(m_settings, "/cpu/0", SensorType.Load, 0, "CPU Total", () => readCpuLoad(previous)));
                 foreach (string strZone in getEntries(strSys + "/class/thermal", "thermal_zone*"))
                 {
-                    string strTemp = strZone + "/temp";
                     int nIndex = int.Parse(Path.GetFileName(strZone).Substring("thermal_zone".Length));
-                    if (readNumber(strTemp, 1000f) != null)
-                        sensors.Add(new Sensor(m_settings, "/cpu/0", SensorType.Temperature, nIndex, "CPU Core #" + (nIndex + 1), () => readNumber(strTemp, 1000f)));
+                    addReadable(sensors, strZone + "/temp", 1000f, "/cpu/0", SensorType.Temperature, nIndex, "CPU Core #" + (nIndex + 1));
                 }
                 m_hardware.Add(new Hardware(new IHardware[0], sensors));
             }
@@ -203,9 +201,8 @@ namespace OpenHardwareMonitor.Hardware
                     List<Sensor> sensors = new List<Sensor>();
                     foreach (string strChip in getEntries(strDisk + "/device/hwmon", "*"))
                     {
-                        string strTemp = strChip + "/temp1_input";
-                        if (0 == sensors.Count && readNumber(strTemp, 1000f) != null)
-                            sensors.Add(new Sensor(m_settings, "/hdd/" + strName, SensorType.Temperature, 0, "Temperature", () => readNumber(strTemp, 1000f)));
+                        if (0 == sensors.Count)
+                            addReadable(sensors, strChip + "/temp1_input", 1000f, "/hdd/" + strName, SensorType.Temperature, 0, "Temperature");
                     }
                     m_hardware.Add(new Hardware(new IHardware[0], sensors));
                 }
@@ -240,10 +237,19 @@ namespace OpenHardwareMonitor.Hardware
             {
                 int nNumber;
                 string strNumber = Path.GetFileName(strFile).Substring(strPrefix.Length).Replace("_input", "");
-                if (int.TryParse(strNumber, out nNumber) && readNumber(strFile, fScale) != null)
-                    retVal.Add(new Sensor(m_settings, strId, type, nNumber - 1, type + " #" + nNumber, () => readNumber(strFile, fScale)));
+                if (int.TryParse(strNumber, out nNumber))
+                    addReadable(retVal, strFile, fScale, strId, type, nNumber - 1, type + " #" + nNumber);
             }
             return (retVal);
+        }
+
+        /// <summary>
+        /// Adds a sensor that reads strFile, where the file can be read now.
+        /// </summary>
+        private void addReadable(List<Sensor> sensors, string strFile, float fScale, string strHardware, SensorType type, int nIndex, string strName)
+        {
+            if (readNumber(strFile, fScale) != null)
+                sensors.Add(new Sensor(m_settings, strHardware, type, nIndex, strName, () => readNumber(strFile, fScale)));
         }
 
         private static float? readNumber(string strPath, float fScale)
