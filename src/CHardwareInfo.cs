@@ -81,7 +81,7 @@ namespace DranoRex
             ids = new sIdsHardInfo();
 
             // Only the mainboard's sub-hardware is read. Each match overwrites the previous one,
-            // so the last matching sensor after sorting wins.
+            // so the last matching sensor with a reading after sorting wins.
             foreach (OpenHardwareMonitor.Hardware.IHardware subHw in Mother.SubHardware)
             {
                 OpenHardwareMonitor.Hardware.ISensor[] sensors = subHw.Sensors;
@@ -91,9 +91,9 @@ namespace DranoRex
 
                 foreach (OpenHardwareMonitor.Hardware.ISensor sensor in sensors)
                 {
-                    if (sensor.Name.Contains("Temperature"))
+                    if (sensor.Name.Contains("Temperature") && sensor.Value != null)
                         ids.m_nAmbTemp = (int)sensor.Value;
-                    if (sensor.Name.Contains("Fan"))
+                    if (sensor.Name.Contains("Fan") && sensor.Value != null)
                         ids.m_nFanSpeed = (int)sensor.Value;
                 }
             }
@@ -119,7 +119,7 @@ namespace DranoRex
                     }
                 }
 
-                if (cpu_sensor.Name.Contains("CPU Total"))
+                if (cpu_sensor.Name.Contains("CPU Total") && cpu_sensor.Value != null)
                     ids.m_nCpuLoad = (int)cpu_sensor.Value;
             }
 
@@ -132,7 +132,7 @@ namespace DranoRex
 
                 foreach (OpenHardwareMonitor.Hardware.ISensor sensor in sensors)
                 {
-                    if (sensor.Name.Contains("Temperature"))
+                    if (sensor.Name.Contains("Temperature") && sensor.Value != null)
                     {
                         // Keeps the highest temperature across all disks.
                         if ((int)sensor.Value >= ids.m_nHddTemp)

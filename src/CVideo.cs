@@ -165,8 +165,8 @@ namespace DranoRex
 
         /// <summary>
         /// Captures the primary screen, whichever monitor this object stands for. The previous
-        /// object is selected back before the memory DC is deleted. The bitmap is deleted only
-        /// after Image.FromHbitmap has made its own copy.
+        /// object is selected back before the memory DC is deleted, and the window DC is released
+        /// after it. The bitmap is deleted only after Image.FromHbitmap has made its own copy.
         /// </summary>
         public Image CaptureScreen()
         {
@@ -183,6 +183,7 @@ namespace DranoRex
             CUtils.BitBlt(memoryDc, 0, 0, width, height, desktopPtr, Screen.PrimaryScreen.Bounds.Left, Screen.PrimaryScreen.Bounds.Top, CUtils.TernaryRasterOperations.SRCCOPY);
             CUtils.SelectObject(memoryDc, tempObject);
             CUtils.DeleteDC(memoryDc);
+            CUtils.ReleaseDC(CUtils.GetDesktopWindow(), desktopPtr);
 
             Image screenShot = Image.FromHbitmap(bitmap);
 
@@ -219,7 +220,7 @@ namespace DranoRex
 
             retVal = CObsalinMtApi.ObsalinVideoGetMonitorSN(m_nVideoIndex, sid, sid_size);
 
-            for (int i = 0; sid[i] != 0; i++)
+            for (int i = 0; i < sid_size && sid[i] != 0; i++)
             {
                 serialID += (char)sid[i];
             }

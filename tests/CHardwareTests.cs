@@ -46,6 +46,15 @@ namespace DranoRex.Tests
 
             writeValue(strDir + "/proc/stat", "cpu  390 0 100 1510 100 0 0 0 0 0\n");
             Assert.Equal(90, hardware.getHardwareInfo().m_nCpuLoad);
+
+            // Sensors that have no reading now are passed over.
+            writeValue(strDir + "/sys/class/hwmon/hwmon0/temp2_input", "");
+            writeValue(strDir + "/sys/class/hwmon/hwmon0/fan1_input", "");
+            writeValue(strDir + "/sys/block/sdb/device/hwmon/hwmon2/temp1_input", "");
+            info = hardware.getHardwareInfo();
+            Assert.Equal(35, info.m_nAmbTemp);
+            Assert.Equal(0, info.m_nFanSpeed);
+            Assert.Equal(38, info.m_nHddTemp);
             Environment.SetEnvironmentVariable("HOST_SYS", null);
             Environment.SetEnvironmentVariable("HOST_PROC", null);
         }
