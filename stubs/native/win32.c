@@ -73,12 +73,6 @@ STUB_DC *GetWindowDC(intptr_t hWnd)
     return (hWnd && s_display ? newDC((Window)hWnd) : NULL);
 }
 
-int ReleaseDC(intptr_t hWnd, STUB_DC *hdc)
-{
-    free(hdc);
-    return (1);
-}
-
 STUB_DC *CreateCompatibleDC(STUB_DC *hdc)
 {
     return (newDC(0));
@@ -118,6 +112,11 @@ int DeleteDC(STUB_DC *hdc)
 {
     free(hdc);
     return (1);
+}
+
+int ReleaseDC(intptr_t hWnd, STUB_DC *hdc)
+{
+    return (DeleteDC(hdc));
 }
 
 int DeleteObject(void *object)
