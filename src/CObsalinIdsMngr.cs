@@ -118,7 +118,7 @@ namespace DranoRex
             bool retVal = false;
             string strInstallPath = localPkgDirPath + "\\ObsalinSetup.exe";
 
-            retVal = CObsalinMtApi.ObsalinExecute(@strInstallPath, "/S /iu /ia", @localPkgDirPath, bWaitForCompletetion);
+            retVal = CObsalinMtApi.ObsalinExecute(strInstallPath, "/S /iu /ia", localPkgDirPath, bWaitForCompletetion);
 
             return (retVal);
         }
@@ -132,7 +132,7 @@ namespace DranoRex
 
             string strUninstallName = strUninstallPath + "\\ObsalinX.exe";
 
-            retVal = CObsalinMtApi.ObsalinExecute(@strUninstallName, "/S /U", @strUninstallPath, bWaitForCompletetion);
+            retVal = CObsalinMtApi.ObsalinExecute(strUninstallName, "/S /U", strUninstallPath, bWaitForCompletetion);
 
             return (retVal);
         }

@@ -53,14 +53,14 @@ namespace DranoRex
             try
             {
               
-                if (retVal) retVal = (UInt32)0 == this.getFirmwareVersion(ref this.m_strFwVer);
-                if (retVal) retVal = (UInt32)0 == CObsalinMtApi.ObsalinVideoGetBrightnessRange(m_nVideoIndex, ref m_nBrightRange.min, ref m_nBrightRange.max);
-                if (retVal) retVal = (UInt32)0 == CObsalinMtApi.ObsalinVideoGetContrastRange(m_nVideoIndex, ref m_nContrastRange.min, ref m_nContrastRange.max);
-                if (retVal) retVal = (UInt32)0 == this.getBrightness(ref nBrightness);
-                if (retVal) retVal = (UInt32)0 == this.getContrast(ref nContrast);
-                if (retVal) retVal = (UInt32)0 == this.getSerial(ref m_strSerial);
+                if (retVal) retVal = 0 == this.getFirmwareVersion(ref this.m_strFwVer);
+                if (retVal) retVal = 0 == CObsalinMtApi.ObsalinVideoGetBrightnessRange(m_nVideoIndex, ref m_nBrightRange.min, ref m_nBrightRange.max);
+                if (retVal) retVal = 0 == CObsalinMtApi.ObsalinVideoGetContrastRange(m_nVideoIndex, ref m_nContrastRange.min, ref m_nContrastRange.max);
+                if (retVal) retVal = 0 == this.getBrightness(ref nBrightness);
+                if (retVal) retVal = 0 == this.getContrast(ref nContrast);
+                if (retVal) retVal = 0 == this.getSerial(ref m_strSerial);
                 if (retVal) retVal = this.initTouchScrnIdxNVideoIdx();
-                if (retVal) retVal = (UInt32)0 == this.getVideoPowerStatus(ref nPowerLevel);
+                if (retVal) retVal = 0 == this.getVideoPowerStatus(ref nPowerLevel);
 
                 // A failure anywhere in the chain, not only in the power read, marks the monitor
                 // as off.
@@ -201,7 +201,7 @@ namespace DranoRex
             if (retVal == 0)
             {
                 // Parts are not zero-padded. Major 2 and minor 5 give "2.5".
-                m_strFwVer = ((byte)nFwMajor).ToString() + "." + ((byte)nFwMinor).ToString(); ;
+                m_strFwVer = nFwMajor.ToString() + "." + nFwMinor.ToString();
                 strFwVer = m_strFwVer;
             }
 
