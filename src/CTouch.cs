@@ -197,7 +197,7 @@ namespace DranoRex
         {
             bool retVal = true;
 
-            retVal = CObsalinMtApi.ObsalinExecute("C:\\Program Files\\Obsalin Touch Solutions\\ObsalinDriverDefaults.exe", "-w", "C:\\Program Files\\Obsalin Touch Solutions", retVal);
+            retVal = CObsalinMtApi.ObsalinExecute("C:\\Program Files\\Obsalin Touch Solutions\\ObsalinDriverDefaults.exe", "-w", "C:\\Program Files\\Obsalin Touch Solutions", true);
 
             return (retVal);
         }
