@@ -105,8 +105,8 @@ namespace DranoRex
 
             foreach (OpenHardwareMonitor.Hardware.ISensor cpu_sensor in cpu_sensors)
             {
-                string ids_string = cpu_sensor.Identifier.ToString();
-                if (ids_string.Contains("temperature"))
+                string id_string = cpu_sensor.Identifier.ToString();
+                if (id_string.Contains("temperature"))
                 {
                     if (cpu_sensor.Value !=null)
                     {
