@@ -195,7 +195,7 @@ namespace DranoRex
 
         public bool applyDriverDefaults()
         {
-            bool retVal = true;
+            bool retVal;
 
             retVal = CObsalinMtApi.ObsalinExecute("C:\\Program Files\\Obsalin Touch Solutions\\ObsalinDriverDefaults.exe", "-w", "C:\\Program Files\\Obsalin Touch Solutions", true);
 
